@@ -91,7 +91,8 @@ public class GameScene
 		Console.WriteLine (scene.Screen ());
 		string line;
 		while ((line = Console.ReadLine ()) != null) {
-			Button button = line.Trim () == "scores" ? scene.scores : line.Trim () == "follow" ? scene.follow : line.Trim () == "close" ? scene.close : null;
+			string word = line.Trim ();
+			Button button = word == "scores" ? scene.scores : word == "follow" ? scene.follow : word == "close" ? scene.close : null;
 			if (button == null) {
 				Console.WriteLine ("Buttons: scores, follow, close");
 				continue;

@@ -96,13 +96,13 @@ namespace UnityEngine
 		static Dictionary<string, string> prefs;
 		static string loadedFrom;
 
-		static string File => Path.Combine (Application.persistentDataPath, "PlayerPrefs.json");
+		static string PrefsFile => Path.Combine (Application.persistentDataPath, "PlayerPrefs.json");
 
 		static Dictionary<string, string> Prefs {
 			get {
-				if (loadedFrom != File) {
-					loadedFrom = File;
-					prefs = System.IO.File.Exists (File) ? JsonSerializer.Deserialize<Dictionary<string, string>> (System.IO.File.ReadAllText (File)) : new Dictionary<string, string> ();
+				if (loadedFrom != PrefsFile) {
+					loadedFrom = PrefsFile;
+					prefs = File.Exists (PrefsFile) ? JsonSerializer.Deserialize<Dictionary<string, string>> (File.ReadAllText (PrefsFile)) : new Dictionary<string, string> ();
 				}
 				return prefs;
 			}
@@ -116,7 +116,7 @@ namespace UnityEngine
 
 		public static int GetInt (string key) => int.Parse (Prefs [key]);
 
-		public static void Save () => System.IO.File.WriteAllText (File, JsonSerializer.Serialize (Prefs));
+		public static void Save () => File.WriteAllText (PrefsFile, JsonSerializer.Serialize (Prefs));
 	}
 
 	public class WWW
