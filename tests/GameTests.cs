@@ -71,6 +71,9 @@ public class GameTests
 		Advertisement outside = new Advertisement ("../" + Guid.NewGuid (), "blank.png", "", "");
 		scene.ads.StartCoroutine (outside.dowloadAndSaveImg ());
 		Assert.False (File.Exists (outside.getRelatedImagePath ()));
+		Advertisement missing = new Advertisement ("9", "missing.png", "", "");
+		scene.ads.StartCoroutine (missing.dowloadAndSaveImg ());
+		Assert.False (File.Exists (missing.getRelatedImagePath ()));
 	}
 
 	static GameScene SceneWithCachedAds ()

@@ -61,7 +61,7 @@ namespace PELSARA
 			WWW www = new WWW (fullUrl);
 			yield return www;
 
-			if (!File.Exists (getRelatedImagePath ()) && IsInsideDataFolder (getRelatedImagePath ())) {
+			if (www.error == null && !File.Exists (getRelatedImagePath ()) && IsInsideDataFolder (getRelatedImagePath ())) {
 				Debug.Log ("Image Created");
 				Texture2D texture = www.texture;
 				byte[] bytes = texture.EncodeToPNG ();
