@@ -91,7 +91,7 @@ namespace PELSARA
 			string hash = Md5Sum (name + score + secretKey);
 
 			WWWForm form = new WWWForm ();
-			form.AddField ("name", WWW.EscapeURL (name));
+			form.AddField ("name", name);
 			form.AddField ("score", score.ToString ());
 			form.AddField ("platform", platformType.ToString ());
 			form.AddField ("hash", hash);

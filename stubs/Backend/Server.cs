@@ -62,7 +62,7 @@ namespace Backend
 			NameValueCollection query = request.QueryString;
 			NameValueCollection form = HttpUtility.ParseQueryString (new StreamReader (request.InputStream).ReadToEnd ());
 			if (path.EndsWith ("/GameScripts/addScore.php")) {
-				string name = WebUtility.UrlDecode (form ["name"]);
+				string name = form ["name"];
 				if (Md5 (name + form ["score"] + SecretKey) != form ["hash"])
 					return Reply (403, "wrong hash");
 				players.Add ((name, form ["score"]));

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
 using System.Reflection;
 using System.Text;
@@ -150,8 +149,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-
-		public static string EscapeURL (string s) => WebUtility.UrlEncode (s);
 	}
 
 	public class WWWForm
