@@ -217,8 +217,10 @@ namespace PELSARA
 				ScoresScore [i].text = CliksConventor.ClicksToString (double.Parse (scoresList [i].score));
 			}
 			int last = scoresList.Count - 1;
-			ScoreNames [last].text = scoresList [last].name;
-			ScoresScore [last].text = CliksConventor.ClicksToString (double.Parse (scoresList [last].score));
+			if (last >= 0) {
+				ScoreNames [last].text = scoresList [last].name;
+				ScoresScore [last].text = CliksConventor.ClicksToString (double.Parse (scoresList [last].score));
+			}
 			StartCoroutine (GetPosition (NewGameController.Instance.curPlayer.ID));
 			scoresList.Clear ();
 		}
