@@ -21,7 +21,7 @@ namespace PELSARA
 	
 		public static new AdvertisementManager Instance {
 			get {
-				return (AdvertisementManager)mInstance;
+				return mInstance;
 			}
 			set {
 				mInstance = value;
