@@ -50,7 +50,7 @@ namespace PELSARA
 			LoadFromCache ();
 			if (AllAddvertisement != null && AllAddvertisement.Count > 0) {
 				Advertisement adnvertisement = AllAddvertisement [UnityEngine.Random.Range (0, AllAddvertisement.Count)];
-				if (adnvertisement != null && IsExistGameImage (adnvertisement.getGameID ().ToString ())) {
+				if (adnvertisement != null && IsExistGameImage (adnvertisement.getGameID ())) {
 					InitAddPanel (adnvertisement);
 				}
 			}
@@ -74,7 +74,7 @@ namespace PELSARA
 		{
 			LoadFromCache ();
 			foreach (var ad in AllAddvertisement) {
-				if (!IsExistGameImage (ad.getGameID ().ToString ())) {
+				if (!IsExistGameImage (ad.getGameID ())) {
 					StartCoroutine (ad.dowloadAndSaveImg ());
 				} else {
 					Debug.Log ("Image already donwloaded");
@@ -101,8 +101,7 @@ namespace PELSARA
 			et.animationParts.SetStatus (false);
 			et.OpenCloseObjectAnimation ();
 
-			string url = string.Empty;
-			url = add.getGameAndroidURL ();
+			string url = add.getGameAndroidURL ();
 			// Take url and init game.
 			FollowBtn.onClick.AddListener (() => {
 				buttonClick (url);
