@@ -320,7 +320,7 @@ namespace PELSARA
 		{
 			if (PlayerPrefs.HasKey ("PlayerIsCreated")) {
 				int isCreated = PlayerPrefs.GetInt ("PlayerIsCreated");
-				PlayerIsCreated = isCreated == 1 ? true : false;
+				PlayerIsCreated = isCreated == 1;
 			}
 		}
 		#endregion
